@@ -9,6 +9,8 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
+[assembly: Rage.Attributes.Plugin("VehicleSearch")]
+
 namespace VehicleSearch
 {
 	internal static class EntryPoint
@@ -299,6 +301,11 @@ namespace VehicleSearch
 				config.Write("SearchKeyboard", "G", "Settings");
 				config.Write("SearchController", "DPadLeft", "Settings");
 				config.Write("ItemFindChance", "9", "Settings");
+				config.Write("AnimationDictionary", "amb@prop_human_bum_bin@idle_b", "Advanced");
+				config.Write("Animation", "idle_d", "Advanced");
+				config.Write("AnimationFlags", "Loop", "Advanced");
+				config.Write("AnimationBlendInSpeed", "1.0", "Advanced");
+				config.Write("AnimationWaitTime", "6000", "Advanced");
 				return config;
 			}
 			else
