@@ -60,7 +60,7 @@ namespace VehicleSearch
 						{
 							if (!nextToVehicle.HasSiren)
 							{
-								if (!currentlySearching)
+								if (!currentlySearching && !searchedVehicles.ContainsKey(nextToVehicle))
 								{
 									currentlySearching = true;
 
@@ -198,8 +198,8 @@ namespace VehicleSearch
 				stringBuilder.Append(items[i]);
 			}
 			stringBuilder.Append("~w~.");
-			// The first result for a vehicle is kept. A repeat search logs a warning and returns
-			// its new roll, but the stored text stays unchanged.
+			// The first result for a vehicle is kept. Main shows it for a searched vehicle instead of
+			// searching again, so the warning only tells of a caller that searches a vehicle twice.
 			if (searchedVehicles.ContainsKey(vehicle))
 			{
 				Game.LogVerbose($"[WARNING] Vehicle '{vehicle}' was already searched!");

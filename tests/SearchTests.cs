@@ -48,6 +48,13 @@ namespace VehicleSearch.Tests
 		}
 
 		[Fact]
+		public void CarSearchedTwiceShowsFirstResult()
+		{
+			string output = Run(Settings + "Items=A", Behind + "press G\n\npress G\n");
+			Assert.Contains("Help: You found A~w~.\nHelp: You already searched this vehicle and found A~w~.\n", output);
+		}
+
+		[Fact]
 		public void EmptyItemsFallsBackToBuiltInList()
 		{
 			string output = Run(Settings + "Items=", Behind + "press G\n");
