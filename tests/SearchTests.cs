@@ -32,6 +32,7 @@ namespace VehicleSearch.Tests
 				process.StandardInput.Close();
 				string output = process.StandardOutput.ReadToEnd();
 				process.WaitForExit();
+				Directory.Delete(Path.GetDirectoryName(plugins), true);
 				return output;
 			}
 		}
