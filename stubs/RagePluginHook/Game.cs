@@ -34,14 +34,11 @@ namespace Rage
 	}
 	public class Player
 	{
-		private bool hasControl = true;
 		public Ped Character { get; } = new Ped();
 		public bool HasControl
 		{
-			get { return hasControl; }
 			set
 			{
-				hasControl = value;
 				Console.WriteLine(value ? "Control given back" : "Control taken");
 			}
 		}
