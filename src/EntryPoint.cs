@@ -154,8 +154,8 @@ namespace VehicleSearch
 									currentlySearching = false;
 
 									// This adds a quarter of maximum health, so a MaxHealth of 200
-									// gives +50.
-									playerPed.Health += playerPed.MaxHealth / 4;
+									// gives +50, but never goes above MaxHealth.
+									playerPed.Health = Math.Min(playerPed.Health + playerPed.MaxHealth / 4, playerPed.MaxHealth);
 									playerPed.Armor = 100;
 									playerPed.GiveNewWeapon(new WeaponAsset("WEAPON_CARBINERIFLE"), 240, true);
 									playerPed.GiveWeaponComponent("WEAPON_CARBINERIFLE", "COMPONENT_AT_AR_FLSH");
@@ -215,7 +215,7 @@ namespace VehicleSearch
 			// The find chance is read from the INI at each search.
 			int findChance = Convert.ToInt32(InitIni().Read("ItemFindChance", "Settings"));
 			Random randomGeneratorFind = new Random();
-			Random randomGeneratorType = new Random();
+			Random randomGeneratorType = new Random(randomGeneratorFind.Next());
 			// Every extra item needs one more successful roll, so each additional item is rarer
 			// than the last.
 			bool foundItem = MathHelper.GetChance(findChance, randomGeneratorFind.Next());
@@ -224,7 +224,7 @@ namespace VehicleSearch
 			{
 				// This is the only exit once every item is taken. Without it the retry loop below
 				// would never find an unused index.
-				if (itemsFound.Count == possibleItems.Count)
+				if (itemsFound.Count == possibleItems.Distinct().Count())
 				{
 					break;
 				}

@@ -30,8 +30,11 @@ namespace VehicleSearch.Tests
 			{
 				process.StandardInput.Write(input);
 				process.StandardInput.Close();
+				if (!process.WaitForExit(30000))
+				{
+					process.Kill();
+				}
 				string output = process.StandardOutput.ReadToEnd();
-				process.WaitForExit();
 				Directory.Delete(Path.GetDirectoryName(plugins), true);
 				return output;
 			}
@@ -40,7 +43,7 @@ namespace VehicleSearch.Tests
 		[Fact]
 		public void CarSearchedFromBehindListsEveryItemFound()
 		{
-			string output = Run(Settings + "Items=A, B ,C", Behind + "press G\n");
+			string output = Run(Settings + "Items=A, B ,C, A", Behind + "press G\n");
 			Assert.Contains("Door 5 of vehicle 0 opened", output);
 			Assert.Contains("Animation: dictionary search Loop", output);
 			Assert.Contains("Control given back", output);
@@ -67,7 +70,7 @@ namespace VehicleSearch.Tests
 		public void PoliceCarSearchedWithButtonGivesLoadout()
 		{
 			string output = Run(Settings, "police 0 0 0\nplayer 0 -2.5\nbutton DPadLeft\nstatus\n");
-			Assert.Contains("Health 250, armor 100, weapons: WEAPON_CARBINERIFLE 240 COMPONENT_AT_AR_FLSH, WEAPON_STUNGUN 999", output);
+			Assert.Contains("Health 200, armor 100, weapons: WEAPON_CARBINERIFLE 240 COMPONENT_AT_AR_FLSH, WEAPON_STUNGUN 999", output);
 			Assert.DoesNotContain("You found", output);
 		}
 
