@@ -1,4 +1,3 @@
-using Namespace;
 using Rage;
 using Rage.Exceptions;
 using System;

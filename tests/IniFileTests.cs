@@ -1,4 +1,3 @@
-using Namespace;
 using System.IO;
 using Xunit;
 
