@@ -175,8 +175,7 @@ namespace VehicleSearch
 		}
 		public static string BuildItems(Vehicle vehicle)
 		{
-			List<string> items = new List<string>();
-			items.AddRange(SearchTrunk(vehicle));
+			List<string> items = SearchTrunk(vehicle);
 			StringBuilder stringBuilder = new StringBuilder();
 			for (int i = 0; i < items.Count; i++)
 			{
